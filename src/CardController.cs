@@ -161,12 +161,12 @@ public class CardController : MonoBehaviour {
         bool bDouble = GameManagement.GetSharedInstance().isDoubleCard();
         bool bSuccess = GameManagement.GetSharedInstance().PutCardOnDesktop(spriteName);
         UserManagement.GetInstance().RemoveCardFromUser(this.ownerIndex, spriteName);
-        // A successful put keeps the turn with this player; otherwise the index moves to the next
-        // one without wrapping, e.g. 3 gives 4.
+        // A successful put keeps the turn with this player; otherwise it passes to the next seat,
+        // and after the last seat dealt back to seat 0, e.g. 3 gives 0 with four seats.
         if(bSuccess){
             GameManagement.GetSharedInstance().ActivePlayer = this.ownerIndex ;
         }else{
-            GameManagement.GetSharedInstance().ActivePlayer = this.ownerIndex + 1;
+            GameManagement.GetSharedInstance().ActivePlayer = (this.ownerIndex + 1) % UserManagement.GetInstance().UserCount;
         }
 
         object[] param = new object[2];
