@@ -213,8 +213,7 @@ public class CardController : MonoBehaviour {
                             //set status
                             touchStatus = Constants.ETouchStatus.OnTouch ;
 
-                            Vector3 target_position = this.transform.position;
-                            TargetPosition = target_position;
+                            TargetPosition = this.transform.position;
 
                             if(transform.position.y > OriginalY){
 
